@@ -23,13 +23,13 @@ namespace TextYomerun
             Exception exception = e.ExceptionObject as Exception;
             if (exception is null)
             {
-                MessageBox.Show(Resources.App_Ex_null, "null Exception", MessageBoxButton.OK, MessageBoxImage.Exclamation);
+                MessageBox.Show(TextYomerun.Properties.Resources.App_Ex_null, "null Exception", MessageBoxButton.OK, MessageBoxImage.Exclamation);
                 return;
             }
 
             string E_Name = exception.TargetSite.Name;
             string E_Text = exception.Message;
-            MessageBox.Show(string.Format(Resources.App_Ex_CurrentDom, E_Name, E_Text), "UnhandledException", MessageBoxButton.OK, MessageBoxImage.Error);
+            MessageBox.Show(string.Format(TextYomerun.Properties.Resources.App_Ex_CurrentDom, E_Name, E_Text), "UnhandledException", MessageBoxButton.OK, MessageBoxImage.Error);
             // The process ends after the message is shown.
             Environment.Exit(0);
         }
@@ -38,7 +38,7 @@ namespace TextYomerun
         {
             string E_Name = e.Exception.TargetSite.Name;
             string E_Text = e.Exception.Message;
-            if (MessageBox.Show(string.Format(Resources.App_Ex_Dispatcher, E_Name, E_Text), "DispatcherUnhandledException",
+            if (MessageBox.Show(string.Format(TextYomerun.Properties.Resources.App_Ex_Dispatcher, E_Name, E_Text), "DispatcherUnhandledException",
                 MessageBoxButton.YesNo, MessageBoxImage.Exclamation) == MessageBoxResult.Yes)
                 e.Handled = true;
             return;
@@ -51,7 +51,7 @@ namespace TextYomerun
             var E_Name = e.Exception.InnerException.TargetSite.Name;
             var E_Text = e.Exception.InnerException.Message;
 
-            if (MessageBox.Show(string.Format(Resources.App_Ex_Task, E_Name, E_Text), "UnobservedTaskException",
+            if (MessageBox.Show(string.Format(TextYomerun.Properties.Resources.App_Ex_Task, E_Name, E_Text), "UnobservedTaskException",
                 MessageBoxButton.YesNo, MessageBoxImage.Exclamation) == MessageBoxResult.Yes)
                 e.SetObserved();
 

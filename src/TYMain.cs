@@ -492,9 +492,8 @@ namespace TextYomerun
         {
             if (string.IsNullOrEmpty(TYcfg.FullFileName)) { return; }
 
-            // FileAttributes.Normal is only reported when no other attribute is set. A file marked
-            // Archive, ReadOnly or similar therefore goes through Save As.
-            if ((File.GetAttributes(TYcfg.FullFileName) & FileAttributes.Normal) == FileAttributes.Normal)
+            // A writable file is saved in place; a read-only one goes through Save As.
+            if ((File.GetAttributes(TYcfg.FullFileName) & FileAttributes.ReadOnly) != FileAttributes.ReadOnly)
             {
                 rtbPrat.FileSave(TYcfg.FullFileName);
             }
