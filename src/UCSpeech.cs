@@ -11,12 +11,15 @@ namespace TextYomerun
         public UCSpeech()
         {
             InitializeComponent();
+            STT();
         }
 
 
         private void STT()
         {
             SpeechMain SM = new SpeechMain();
+            // The sliders bind to SpeechMain's SpeechVol and SpeechRate.
+            DataContext = SM;
 
             // 音声 のコマンド登録
             CommandBindings.Add(new CommandBinding(MediaCommands.Play, SM.Start, SM.CanStart));
