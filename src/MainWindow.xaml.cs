@@ -12,6 +12,9 @@ namespace TextYomerun
         {
             InitializeComponent();
 
+            // The colour saved at the last close.
+            SelectBrush.Current.ChangeStyleColor(TYcfg.STYLE_COLOR);
+
             // TYMain and TYMenu read Application.Current.MainWindow, which is this window only
             // once the Window base constructor has run.
             TYMain tyMain = new TYMain();

@@ -360,5 +360,86 @@ namespace TextYomerun.Properties {
                 return ResourceManager.GetString("Menu_Version", resourceCulture);
             }
         }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to 配色(_C).
+        /// </summary>
+        public static string Menu_Color {
+            get {
+                return ResourceManager.GetString("Menu_Color", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to 標準.
+        /// </summary>
+        public static string Color_None {
+            get {
+                return ResourceManager.GetString("Color_None", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to 青.
+        /// </summary>
+        public static string Color_Blue {
+            get {
+                return ResourceManager.GetString("Color_Blue", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to 緑.
+        /// </summary>
+        public static string Color_Green {
+            get {
+                return ResourceManager.GetString("Color_Green", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to オレンジ.
+        /// </summary>
+        public static string Color_Orange {
+            get {
+                return ResourceManager.GetString("Color_Orange", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to 紫.
+        /// </summary>
+        public static string Color_Purple {
+            get {
+                return ResourceManager.GetString("Color_Purple", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to 空色.
+        /// </summary>
+        public static string Color_SkyBlue {
+            get {
+                return ResourceManager.GetString("Color_SkyBlue", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to 赤.
+        /// </summary>
+        public static string Color_Red {
+            get {
+                return ResourceManager.GetString("Color_Red", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to 黄.
+        /// </summary>
+        public static string Color_Yellow {
+            get {
+                return ResourceManager.GetString("Color_Yellow", resourceCulture);
+            }
+        }
     }
 }
