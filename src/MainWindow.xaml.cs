@@ -31,5 +31,15 @@ namespace TextYomerun
             CommandBindings.Add(new CommandBinding(ApplicationCommands.Delete, tyMenu.Delete, tyMenu.CanDelete));
             CommandBindings.Add(new CommandBinding(ApplicationCommands.Help, tyMenu.Help, tyMenu.CanHelp));
         }
+
+        private void Japanese_Click(object sender, RoutedEventArgs e)
+        {
+            ResourceService.Current.ChangeCulture("ja-JP");
+        }
+
+        private void English_Click(object sender, RoutedEventArgs e)
+        {
+            ResourceService.Current.ChangeCulture("en-US");
+        }
     }
 }
