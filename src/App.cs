@@ -30,8 +30,8 @@ namespace TextYomerun
             string E_Name = exception.TargetSite.Name;
             string E_Text = exception.Message;
             MessageBox.Show(string.Format(TextYomerun.Properties.Resources.App_Ex_CurrentDom, E_Name, E_Text), "UnhandledException", MessageBoxButton.OK, MessageBoxImage.Error);
-            // The process ends after the message is shown.
-            Environment.Exit(0);
+            // The process ends with a failure code after the message is shown.
+            Environment.Exit(1);
         }
 
         private void App_DispatcherUnhandledException(object sender, DispatcherUnhandledExceptionEventArgs e)

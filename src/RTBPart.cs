@@ -43,7 +43,7 @@ namespace TextYomerun
                     // Rtf
                     try
                     {
-                        using (FileStream fs = new FileStream(FileDir, FileMode.Open))
+                        using (FileStream fs = new FileStream(FileDir, FileMode.Open, FileAccess.Read))
                         {
                             TextRange tr = new TextRange(MW.RTB1.Document.ContentStart, MW.RTB1.Document.ContentEnd);
                             if (tr.CanLoad(DataFormats.Rtf))
@@ -62,7 +62,7 @@ namespace TextYomerun
                     // Xaml
                     try
                     {
-                        using (FileStream fs = new FileStream(FileDir, FileMode.Open))
+                        using (FileStream fs = new FileStream(FileDir, FileMode.Open, FileAccess.Read))
                         {
                             TextRange tr = new TextRange(MW.RTB1.Document.ContentStart, MW.RTB1.Document.ContentEnd);
                             if (tr.CanLoad(DataFormats.XamlPackage))
@@ -81,9 +81,10 @@ namespace TextYomerun
                     // ReadTextFile Class
                     try
                     {
-                        // ReadTextFile shows its own error and returns an empty string on failure,
-                        // so a failed read clears the box rather than throwing.
+                        // ReadTextFile shows its own error and returns null on failure, so a
+                        // failed read leaves the box and the modified flag as they were.
                         string FileText = ReadTextFile(FileDir);
+                        if (FileText == null) { return; }
                         FlowDocument FD = MW.RTB1.Document;
                         TextRange tr = new TextRange(FD.ContentStart, FD.ContentEnd);
                         tr.Text = FileText;
@@ -119,8 +120,8 @@ namespace TextYomerun
                             tr.Save(fs, DataFormats.Rtf);
                         }
                     }
-                    catch (Exception ex) { MessageBox.Show(ex.Message, "File Save - Rtf", MessageBoxButton.OK, MessageBoxImage.Warning); }
-                    // The flag is cleared even when the save above failed and showed an error.
+                    catch (Exception ex) { MessageBox.Show(ex.Message, "File Save - Rtf", MessageBoxButton.OK, MessageBoxImage.Warning); return; }
+                    // A failed save returns above with the flag kept.
                     IsModified = false;
                     MW.RTB1.Focus();
                     break;
@@ -133,7 +134,7 @@ namespace TextYomerun
                             tr.Save(fs, DataFormats.XamlPackage);
                         }
                     }
-                    catch (Exception ex) { MessageBox.Show(ex.Message, "File Save - Xaml", MessageBoxButton.OK, MessageBoxImage.Warning); }
+                    catch (Exception ex) { MessageBox.Show(ex.Message, "File Save - Xaml", MessageBoxButton.OK, MessageBoxImage.Warning); return; }
                     IsModified = false;
                     break;
                 case ".TXT":
@@ -142,7 +143,7 @@ namespace TextYomerun
                     // the same path; plain text is always written as UTF-8 here, whatever encoding
                     // the file was read with.
                     try { using (FileStream fs = new FileStream(FFName, FileMode.Create)) { TextRange tr = new TextRange(FD.ContentStart, FD.ContentEnd); textValue = tr.Text; } File.WriteAllText(FFName, textValue, Encoding.UTF8); }
-                    catch (Exception ex) { MessageBox.Show(ex.Message, "File Save - Txt", MessageBoxButton.OK, MessageBoxImage.Warning); }
+                    catch (Exception ex) { MessageBox.Show(ex.Message, "File Save - Txt", MessageBoxButton.OK, MessageBoxImage.Warning); return; }
                     IsModified = false;
                     MW.RTB1.Focus();
                     break;
@@ -153,7 +154,7 @@ namespace TextYomerun
                     {
                         string text;
                         try { using (FileStream fs = new FileStream(FFName, FileMode.Create)) { TextRange tr = new TextRange(FD.ContentStart, FD.ContentEnd); text = tr.Text; } File.WriteAllText(FFName, text, Encoding.UTF8); }
-                        catch (Exception ex) { MessageBox.Show(ex.Message, "File Save - Text", MessageBoxButton.OK, MessageBoxImage.Warning); }
+                        catch (Exception ex) { MessageBox.Show(ex.Message, "File Save - Text", MessageBoxButton.OK, MessageBoxImage.Warning); return; }
                         IsModified = false;
                         MW.RTB1.Focus();
                     }
@@ -194,8 +195,8 @@ namespace TextYomerun
                                 tr.Save(fs, DataFormats.Rtf);
                             }
                         }
-                        catch (Exception ex) { MessageBox.Show(ex.Message, "File Save As - Rtf", MessageBoxButton.OK, MessageBoxImage.Warning); }
-                        // The recent list is updated even when the save above failed.
+                        catch (Exception ex) { MessageBox.Show(ex.Message, "File Save As - Rtf", MessageBoxButton.OK, MessageBoxImage.Warning); return; }
+                        // A failed save returns above, before the path is added to the recent list.
                         FileNameAdd(sfd.FileName);
                         break;
                     case ".XAML":
@@ -207,7 +208,7 @@ namespace TextYomerun
                                 tr.Save(fs, DataFormats.XamlPackage);
                             }
                         }
-                        catch (Exception ex) { MessageBox.Show(ex.Message, "File Save As - Xaml", MessageBoxButton.OK, MessageBoxImage.Warning); }
+                        catch (Exception ex) { MessageBox.Show(ex.Message, "File Save As - Xaml", MessageBoxButton.OK, MessageBoxImage.Warning); return; }
                         FileNameAdd(sfd.FileName);
                         break;
                     default:
@@ -225,7 +226,7 @@ namespace TextYomerun
                         // Unlike FileSave, this writes with the encoding detected on the last text
                         // open, which is UTF-8 until a text file has been read.
                         try { using (FileStream fs = new FileStream(sfd.FileName, FileMode.Create)) { TextRange tr = new TextRange(FD.ContentStart, FD.ContentEnd); textValue = tr.Text; } File.WriteAllText(sfd.FileName, textValue, encoding); }
-                        catch (Exception ex) { MessageBox.Show(ex.Message, "File Save - Text", MessageBoxButton.OK, MessageBoxImage.Warning); }
+                        catch (Exception ex) { MessageBox.Show(ex.Message, "File Save - Text", MessageBoxButton.OK, MessageBoxImage.Warning); return; }
                         FileNameAdd(sfd.FileName);
                         break;
                 }
@@ -237,8 +238,9 @@ namespace TextYomerun
         /// </summary>
         private static string ReadTextFile(string path)
         {
-            // The detected encoding is stored in the static field, so a later Save As reuses it.
-            string t = "";
+            // The detected encoding is stored in the static field, so a later Save As reuses it;
+            // a failed read leaves the field unchanged.
+            string t = null;
             try { t = ReadTextFile(path, out encoding); }
             catch (Exception ex) { MessageBox.Show(ex.Message, "File Open", MessageBoxButton.OK, MessageBoxImage.Warning); }
             return t;
@@ -267,10 +269,9 @@ namespace TextYomerun
             //エラーとなる文字数が最も少ないエンコードを求める
             int min_lost = int.MaxValue;
             string result = null;
-            enc = null;
-
             // テキストファイルを読み込む
             byte[] d = File.ReadAllBytes(path);
+            enc = null;
 
             // 回避したデコードとエンコードで再エンコードとしてエラーを起こしない文字数と文字を取得
             foreach (var candidate in cands)

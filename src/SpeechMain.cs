@@ -24,12 +24,12 @@ namespace TextYomerun
 
         public void Start(object sender, ExecutedRoutedEventArgs e)
         {
-            // hasSpeak blocks starting a second speech while one is running; SpeakCompleted clears
-            // it.
+            // hasSpeak blocks starting a second speech while one is running; it is set first, so a
+            // start that fails inside TextSpeak can clear it again, as SpeakCompleted does.
             if (!SpeechPart.hasSpeak)
             {
-                SpeechPart.GetInstance.TextSpeak();
                 SpeechPart.hasSpeak = true;
+                SpeechPart.GetInstance.TextSpeak();
             }
         }
         public void CanStart(object sender, CanExecuteRoutedEventArgs e)

@@ -109,18 +109,18 @@ namespace TextYomerun
 
             try
             {
-                // If SelectVoice or SpeakAsync throws, the handler below is still attached, but
-                // SpeakCompleted may never be raised, so the controls and hasSpeak can stay in the
-                // speaking state.
+                // If a call here throws, SpeakCompleted is never raised, so the catch runs its
+                // handler itself to dispose the synthesizer and restore the controls and hasSpeak.
                 Synthesizer.SelectVoice(voiceName);     // 音声の変更
                 Synthesizer.Volume = SpeakVol;          //音量の設定
                 Synthesizer.Rate = SpeakRate;           //レートの設定
                 Synthesizer.SpeakAsync(SpeakText);      //発声の開始（非同期で）
             }
-            catch (Exception ex) { MessageBox.Show(ex.Message, "Speak - Text", MessageBoxButton.OK, MessageBoxImage.Asterisk); }
+            catch (Exception ex) { MessageBox.Show(ex.Message, "Speak - Text", MessageBoxButton.OK, MessageBoxImage.Asterisk); SpeakDone(); }
 
             //発声が完了した時のイベント
-            Synthesizer.SpeakCompleted += (s, arg) =>
+            Synthesizer.SpeakCompleted += (s, arg) => SpeakDone();
+            void SpeakDone()
             {
                 //リソースの破棄
                 Synthesizer.Dispose();
@@ -136,7 +136,7 @@ namespace TextYomerun
                 MW.UC2.BTN3.IsEnabled = false;
                 MW.UC2.BTN4.IsEnabled = false;
                 hasSpeak = false;
-            };
+            }
             MW.RTB1.Focus();
         }
 
@@ -211,7 +211,9 @@ namespace TextYomerun
             if (saveFileDialog.ShowDialog() == true)
             {
                 //ファイル設定
-                Synthesizer = new SpeechSynthesizer();
+                // The recording has a synthesizer of its own, so speech running through the field
+                // is left alone.
+                SpeechSynthesizer Synthesizer = new SpeechSynthesizer();
                 try
                 {
                     // The output goes to the file instead of the speakers; SpeakAsync returns at
@@ -224,10 +226,10 @@ namespace TextYomerun
                     Synthesizer.Rate = SpeakRate;           //レートの設定
                     Synthesizer.SpeakAsync(spText);      //発声の開始（非同期で）
                 }
-                catch (Exception ex) { MessageBox.Show(ex.Message, "Save Wave File", MessageBoxButton.OK, MessageBoxImage.Warning); }
+                catch (Exception ex) { MessageBox.Show(ex.Message, "Save Wave File", MessageBoxButton.OK, MessageBoxImage.Warning); Synthesizer.Dispose(); return; }
 
                 //コントロール設定
-                MW.STBarItem3.Text = string.Format(" 作成中 : " + saveFileDialog.FileName);
+                MW.STBarItem3.Text = string.Format(" 作成中 : {0}", saveFileDialog.FileName);
 
                 // The taskbar shows an indeterminate progress state while the file is being
                 // written.
