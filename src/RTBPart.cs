@@ -32,18 +32,18 @@ namespace TextYomerun
         /// <summary>
         /// テキスト・Rtf・Xamlファイルを開きます。
         /// </summary>
-        /// <param name="FileDir"> ファイルの絶対パス </param>
-        public void FileOpen(string FileDir)
+        /// <param name="FilePath"> ファイルの絶対パス </param>
+        public void FileOpen(string FilePath)
         {
             // The extension is compared in upper case, so ".rtf" and ".RTF" open the same way; any
             // other extension is read as plain text.
-            switch (System.IO.Path.GetExtension(FileDir).ToUpper())
+            switch (System.IO.Path.GetExtension(FilePath).ToUpper())
             {
                 case ".RTF":
                     // Rtf
                     try
                     {
-                        using (FileStream fs = new FileStream(FileDir, FileMode.Open, FileAccess.Read))
+                        using (FileStream fs = new FileStream(FilePath, FileMode.Open, FileAccess.Read))
                         {
                             TextRange tr = new TextRange(MW.RTB1.Document.ContentStart, MW.RTB1.Document.ContentEnd);
                             if (tr.CanLoad(DataFormats.Rtf))
@@ -55,14 +55,14 @@ namespace TextYomerun
                             else { MessageBox.Show(Properties.Resources.MsgBox_UnsupportedFileFormat_Read, "Unsupported File Format", MessageBoxButton.OK, MessageBoxImage.Warning); return; }
                         }
                     }
-                    catch (Exception ex) { MessageBox.Show(ex.Message + "\n - " + System.IO.Path.GetExtension(FileDir).ToUpper(), "FileStream - TextRange Load", MessageBoxButton.OK, MessageBoxImage.Warning); return; }
+                    catch (Exception ex) { MessageBox.Show(ex.Message + "\n - " + System.IO.Path.GetExtension(FilePath).ToUpper(), "FileStream - TextRange Load", MessageBoxButton.OK, MessageBoxImage.Warning); return; }
                     break;
 
                 case ".XAML":
                     // Xaml
                     try
                     {
-                        using (FileStream fs = new FileStream(FileDir, FileMode.Open, FileAccess.Read))
+                        using (FileStream fs = new FileStream(FilePath, FileMode.Open, FileAccess.Read))
                         {
                             TextRange tr = new TextRange(MW.RTB1.Document.ContentStart, MW.RTB1.Document.ContentEnd);
                             if (tr.CanLoad(DataFormats.XamlPackage))
@@ -74,7 +74,7 @@ namespace TextYomerun
                             else { MessageBox.Show(Properties.Resources.MsgBox_UnsupportedFileFormat_Read, "Unsupported File Format", MessageBoxButton.OK, MessageBoxImage.Warning); return; }
                         }
                     }
-                    catch (Exception ex) { MessageBox.Show(ex.Message + "\n - " + System.IO.Path.GetExtension(FileDir).ToUpper(), "FileStream - TextRange Load", MessageBoxButton.OK, MessageBoxImage.Warning); return; }
+                    catch (Exception ex) { MessageBox.Show(ex.Message + "\n - " + System.IO.Path.GetExtension(FilePath).ToUpper(), "FileStream - TextRange Load", MessageBoxButton.OK, MessageBoxImage.Warning); return; }
                     break;
 
                 default:
@@ -83,13 +83,13 @@ namespace TextYomerun
                     {
                         // ReadTextFile shows its own error and returns null on failure, so a
                         // failed read leaves the box and the modified flag as they were.
-                        string FileText = ReadTextFile(FileDir);
+                        string FileText = ReadTextFile(FilePath);
                         if (FileText == null) { return; }
                         FlowDocument FD = MW.RTB1.Document;
                         TextRange tr = new TextRange(FD.ContentStart, FD.ContentEnd);
                         tr.Text = FileText;
                     }
-                    catch (Exception ex) { MessageBox.Show(ex.Message + "\n - " + System.IO.Path.GetExtension(FileDir).ToUpper(), "File Load - String Text", MessageBoxButton.OK, MessageBoxImage.Warning); return; }
+                    catch (Exception ex) { MessageBox.Show(ex.Message + "\n - " + System.IO.Path.GetExtension(FilePath).ToUpper(), "File Load - String Text", MessageBoxButton.OK, MessageBoxImage.Warning); return; }
                     break;
             }
             // Reached only after a successful load; every failure path returns before this, so the
@@ -240,10 +240,10 @@ namespace TextYomerun
         {
             // The detected encoding is stored in the static field, so a later Save As reuses it;
             // a failed read leaves the field unchanged.
-            string t = null;
-            try { t = ReadTextFile(path, out encoding); }
+            string text = null;
+            try { text = ReadTextFile(path, out encoding); }
             catch (Exception ex) { MessageBox.Show(ex.Message, "File Open", MessageBoxButton.OK, MessageBoxImage.Warning); }
-            return t;
+            return text;
         }
 
         /// <summary>
@@ -270,14 +270,14 @@ namespace TextYomerun
             int min_lost = int.MaxValue;
             string result = null;
             // テキストファイルを読み込む
-            byte[] d = File.ReadAllBytes(path);
+            byte[] bytes = File.ReadAllBytes(path);
             enc = null;
 
             // 回避したデコードとエンコードで再エンコードとしてエラーを起こしない文字数と文字を取得
             foreach (var candidate in cands)
             {
                 Encoding target = creator(candidate);
-                string ret = target.GetString(d);
+                string ret = target.GetString(bytes);
                 // Each invalid byte sequence decodes to the replacement character, which takes 3
                 // bytes in UTF-8, so bad decodings tend to give larger counts.
                 int count = Encoding.UTF8.GetByteCount(ret);

@@ -29,36 +29,36 @@ namespace TextYomerun
             // added takes priority for matching keys.
             ResourceDictionary rd = new ResourceDictionary();                       //ResourceDictionaryのインスタンスを作成",
             Application.Current.Resources.MergedDictionaries.Add(rd);                    //アプリケーションのResourceDictionaryに、さきほどのResourceDictionaryを追加する",
-            string BrushName1;
+            string StyleFileName;
             // Maps a colour name to a style file name; unknown names use the "None" style.
             switch (BrushName)                            //スタイルを変更
             {
                 case "None":
-                    BrushName1 = "BrushNone";
+                    StyleFileName = "BrushNone";
                     break;
                 case "Blue":
-                    BrushName1 = "BrushBlue";
+                    StyleFileName = "BrushBlue";
                     break;
                 case "Green":
-                    BrushName1 = "BrushGreen";
+                    StyleFileName = "BrushGreen";
                     break;
                 case "Orange":
-                    BrushName1 = "BrushOrange";
+                    StyleFileName = "BrushOrange";
                     break;
                 case "Purple":
-                    BrushName1 = "BrushPurple";
+                    StyleFileName = "BrushPurple";
                     break;
                 case "SkyBlue":
-                    BrushName1 = "BrushSkyBlue";
+                    StyleFileName = "BrushSkyBlue";
                     break;
                 case "Red":
-                    BrushName1 = "BrushRed";
+                    StyleFileName = "BrushRed";
                     break;
                 case "Yellow":
-                    BrushName1 = "BrushYellow";
+                    StyleFileName = "BrushYellow";
                     break;
                 default:
-                    BrushName1 = "BrushNone";
+                    StyleFileName = "BrushNone";
                     break;
             }
 
@@ -67,7 +67,7 @@ namespace TextYomerun
             try
             {
                 // 外部プロジェクトのリソース読み込みの場合は以下のように記載
-                rd.Source = new Uri("pack://application:,,,/UIUTL;component/Styles/" + BrushName1 + ".xaml", UriKind.RelativeOrAbsolute);
+                rd.Source = new Uri("pack://application:,,,/UIUTL;component/Styles/" + StyleFileName + ".xaml", UriKind.RelativeOrAbsolute);
             }
             catch (Exception ex)
             {

@@ -213,20 +213,20 @@ namespace TextYomerun
                 //ファイル設定
                 // The recording has a synthesizer of its own, so speech running through the field
                 // is left alone.
-                SpeechSynthesizer Synthesizer = new SpeechSynthesizer();
+                SpeechSynthesizer waveSynthesizer = new SpeechSynthesizer();
                 try
                 {
                     // The output goes to the file instead of the speakers; SpeakAsync returns at
                     // once, and SpeakCompleted marks the end of the recording.
-                    Synthesizer.SetOutputToWaveFile(saveFileDialog.FileName);
+                    waveSynthesizer.SetOutputToWaveFile(saveFileDialog.FileName);
 
                     string voiceName = MW.UC2.CBoxVSel.Text;
-                    Synthesizer.SelectVoice(voiceName);     // 音声の変更
-                    Synthesizer.Volume = SpeakVol;          //音量の設定
-                    Synthesizer.Rate = SpeakRate;           //レートの設定
-                    Synthesizer.SpeakAsync(spText);      //発声の開始（非同期で）
+                    waveSynthesizer.SelectVoice(voiceName);     // 音声の変更
+                    waveSynthesizer.Volume = SpeakVol;          //音量の設定
+                    waveSynthesizer.Rate = SpeakRate;           //レートの設定
+                    waveSynthesizer.SpeakAsync(spText);      //発声の開始（非同期で）
                 }
-                catch (Exception ex) { MessageBox.Show(ex.Message, "Save Wave File", MessageBoxButton.OK, MessageBoxImage.Warning); Synthesizer.Dispose(); return; }
+                catch (Exception ex) { MessageBox.Show(ex.Message, "Save Wave File", MessageBoxButton.OK, MessageBoxImage.Warning); waveSynthesizer.Dispose(); return; }
 
                 //コントロール設定
                 MW.STBarItem3.Text = string.Format(" 作成中 : {0}", saveFileDialog.FileName);
@@ -236,13 +236,13 @@ namespace TextYomerun
                 MW.taskBarItemInfo1.ProgressState = System.Windows.Shell.TaskbarItemProgressState.Indeterminate;
 
                 //発声が完了した時のイベント
-                Synthesizer.SpeakCompleted += (s, e) =>
+                waveSynthesizer.SpeakCompleted += (s, e) =>
                 {
                     //発声停止
-                    Synthesizer.SpeakAsyncCancelAll();
+                    waveSynthesizer.SpeakAsyncCancelAll();
 
                     //リソースの破棄
-                    Synthesizer.Dispose();
+                    waveSynthesizer.Dispose();
 
                     MW.STBarItem3.Text = "";
 

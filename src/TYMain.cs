@@ -35,7 +35,7 @@ namespace TextYomerun
         /// <summary>ウィンドウ起動時</summary>
         public void MWLoad()
         {
-            SttUp();
+            StartUp();
         }
 
         #endregion
@@ -45,13 +45,13 @@ namespace TextYomerun
         /// <summary>
         /// 起動時の準備
         /// </summary>
-        public void SttUp()
+        public void StartUp()
         {
-            // Arg1 = Execute App.
-            string[] arg1 = System.Environment.GetCommandLineArgs();
+            // args[0] = Execute App.
+            string[] args = System.Environment.GetCommandLineArgs();
             // Element 0 of the command line is the program's own path. Its folder becomes CurDir,
             // which Help uses to find the help files.
-            TYcfg.CurDir = Path.GetDirectoryName(arg1[0]);
+            TYcfg.CurDir = Path.GetDirectoryName(args[0]);
 
 
             // Restores the voice, volume and rate saved by MWClose.
@@ -78,7 +78,7 @@ namespace TextYomerun
             string w = "";
             // Only the first argument is used. A path that does not exist is ignored without a
             // message.
-            if (arg1.Length > 1)
+            if (args.Length > 1)
             {
                 w = Environment.GetCommandLineArgs()[1];
                 if (File.Exists(w))
@@ -137,7 +137,7 @@ namespace TextYomerun
             // cbox1 Selection Change
             MW.CBox1.SelectionChanged += delegate (object s, SelectionChangedEventArgs e)
             {
-                CBoxFileSelChenged();
+                CBoxFileSelectionChanged();
             };
 
 
@@ -250,7 +250,7 @@ namespace TextYomerun
 
 
         //File List Selection Changed
-        public void CBoxFileSelChenged()
+        public void CBoxFileSelectionChanged()
         {
             if (TYcfg.TextFiles.Count == 0) { return; }
 
@@ -293,19 +293,19 @@ namespace TextYomerun
         /// Opens a file and moves its path to the front of the recent list. For example, [A,B,C]
         /// becomes [C,A,B] when C is opened.
         /// </summary>
-        public void AddFile(string FileDir)
+        public void AddFile(string FilePath)
         {
 
             // ファイルが存在しない場合はリストにセットしない
-            if (!File.Exists(FileDir))
+            if (!File.Exists(FilePath))
             {
-                MessageBox.Show(string.Format(Resources.MsgBox_FileExists, FileDir), "File Exists", MessageBoxButton.OK, MessageBoxImage.Exclamation);
+                MessageBox.Show(string.Format(Resources.MsgBox_FileExists, FilePath), "File Exists", MessageBoxButton.OK, MessageBoxImage.Exclamation);
                 try
                 {
                     // IndexOf returns -1 for a path not in the list, and RemoveAt(-1) throws
                     // ArgumentOutOfRangeException. That exception is reported below rather than
                     // stopping the method.
-                    TYcfg.TextFiles.RemoveAt(TYcfg.TextFiles.IndexOf(FileDir));
+                    TYcfg.TextFiles.RemoveAt(TYcfg.TextFiles.IndexOf(FilePath));
                 }
                 catch (Exception ex)
                 {
@@ -320,20 +320,20 @@ namespace TextYomerun
             }
 
 
-            int y = TYcfg.TextFiles.IndexOf(FileDir);   // データがあるか調べる
-            if (y != -1)
+            int index = TYcfg.TextFiles.IndexOf(FilePath);   // データがあるか調べる
+            if (index != -1)
             {
-                TYcfg.TextFiles.RemoveAt(y);
-                TYcfg.TextFiles.Insert(0, FileDir);
+                TYcfg.TextFiles.RemoveAt(index);
+                TYcfg.TextFiles.Insert(0, FilePath);
             }
-            else { TYcfg.TextFiles.Insert(0, FileDir); }
+            else { TYcfg.TextFiles.Insert(0, FilePath); }
             // When the list exceeds 20 entries, the oldest entry is dropped, e.g. 21 becomes 20.
             if (TYcfg.TextFiles.Count > 20) { TYcfg.TextFiles.RemoveAt(TYcfg.TextFiles.Count - 1); }
 
-            rtbPart.FileOpen(FileDir);
+            rtbPart.FileOpen(FilePath);
             // This must be set before the selection is moved to index 0, so the selection handler
             // sees the new file on top and does not open it again.
-            TYcfg.FullFileName = FileDir;
+            TYcfg.FullFileName = FilePath;
 
 
             MW.CBox1.Items.Refresh();
@@ -425,7 +425,7 @@ namespace TextYomerun
     {
         readonly MainWindow MW = (MainWindow)Application.Current.MainWindow;
         readonly TYMain tyMain = new TYMain();
-        readonly RTBPart rtbPrat = new RTBPart();
+        readonly RTBPart rtbPart = new RTBPart();
 
         #region Menu
 
@@ -495,11 +495,11 @@ namespace TextYomerun
             // A writable file is saved in place; a read-only one goes through Save As.
             if ((File.GetAttributes(TYcfg.FullFileName) & FileAttributes.ReadOnly) != FileAttributes.ReadOnly)
             {
-                rtbPrat.FileSave(TYcfg.FullFileName);
+                rtbPart.FileSave(TYcfg.FullFileName);
             }
             else
             {
-                rtbPrat.FileSaveAs(TYcfg.FullFileName);
+                rtbPart.FileSaveAs(TYcfg.FullFileName);
             }
         }
         public void CanSave(object sender, CanExecuteRoutedEventArgs e)
@@ -511,7 +511,7 @@ namespace TextYomerun
         public void SaveAs(object sender, ExecutedRoutedEventArgs e)
         {
             // The current name is passed even when it is empty, as it is for a new document.
-            rtbPrat.FileSaveAs(TYcfg.FullFileName);
+            rtbPart.FileSaveAs(TYcfg.FullFileName);
         }
         public void CanSaveAs(object sender, CanExecuteRoutedEventArgs e)
         {

@@ -11,11 +11,11 @@ namespace TextYomerun
         public UCSpeech()
         {
             InitializeComponent();
-            STT();
+            StartUp();
         }
 
 
-        private void STT()
+        private void StartUp()
         {
             SpeechMain SM = new SpeechMain();
             // The sliders bind to SpeechMain's SpeechVol and SpeechRate.
