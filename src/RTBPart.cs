@@ -103,8 +103,7 @@ namespace TextYomerun
         /// <param name="FFName"> ファイルの絶対パス </param>
         public void FileSave(string FFName)
         {
-            string FExt = null;
-            FExt = Path.GetExtension(FFName).ToUpper();
+            string FExt = Path.GetExtension(FFName).ToUpper();
 
             FlowDocument FD = MW.RTB1.Document;
             switch (FExt)
@@ -303,7 +302,7 @@ namespace TextYomerun
             int index = TYcfg.TextFiles.IndexOf(FN);
             // Moving an existing path to the front keeps the list free of duplicates; IndexOf
             // compares paths case-sensitively.
-            if (index != -1) { TYcfg.TextFiles.RemoveAt(index); };
+            if (index != -1) { TYcfg.TextFiles.RemoveAt(index); }
             TYcfg.FullFileName = FN;
             TYcfg.TextFiles.Insert(0, FN);
 

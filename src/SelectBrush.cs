@@ -23,12 +23,12 @@ namespace TextYomerun
         /// <summary>
         /// Style Color
         /// </summary>
-        public void ChangeStyleColor(string BrushName)   //ChangeStyleColor
+        public void ChangeStyleColor(string BrushName)
         {
             // Each call adds another dictionary to the application's merged list; the last one
             // added takes priority for matching keys.
-            ResourceDictionary rd = new ResourceDictionary();                       //ResourceDictionaryのインスタンスを作成",
-            Application.Current.Resources.MergedDictionaries.Add(rd);                    //アプリケーションのResourceDictionaryに、さきほどのResourceDictionaryを追加する",
+            ResourceDictionary rd = new ResourceDictionary();                       //ResourceDictionaryのインスタンスを作成
+            Application.Current.Resources.MergedDictionaries.Add(rd);                    //アプリケーションのResourceDictionaryに、さきほどのResourceDictionaryを追加する
             string StyleFileName;
             // Maps a colour name to a style file name; unknown names use the "None" style.
             switch (BrushName)                            //スタイルを変更

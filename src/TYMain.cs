@@ -48,7 +48,7 @@ namespace TextYomerun
         public void StartUp()
         {
             // args[0] = Execute App.
-            string[] args = System.Environment.GetCommandLineArgs();
+            string[] args = Environment.GetCommandLineArgs();
             // Element 0 of the command line is the program's own path. Its folder becomes CurDir,
             // which Help uses to find the help files.
             TYcfg.CurDir = Path.GetDirectoryName(args[0]);
@@ -75,15 +75,14 @@ namespace TextYomerun
 
 
             // If there is an execution argument
-            string w = "";
             // Only the first argument is used. A path that does not exist is ignored without a
             // message.
             if (args.Length > 1)
             {
-                w = Environment.GetCommandLineArgs()[1];
-                if (File.Exists(w))
+                string argFile = args[1];
+                if (File.Exists(argFile))
                 {
-                    AddFile(w);
+                    AddFile(argFile);
                 }
             }
 
@@ -255,7 +254,7 @@ namespace TextYomerun
             if (TYcfg.TextFiles.Count == 0) { return; }
 
             //^未変更が無い場合
-            if ((TYcfg.FullFileName == TYcfg.TextFiles?[0]))
+            if (TYcfg.FullFileName == TYcfg.TextFiles?[0])
             {
                 if (MW.CBox1.SelectedValue?.ToString() == TYcfg.FullFileName)
                 {
