@@ -107,6 +107,11 @@ namespace TextYomerun
             //発声するクラスをインスタンス化
             Synthesizer = new SpeechSynthesizer();
 
+            //発声が完了した時のイベント
+            // Attached before the calls below: after the catch has disposed the synthesizer, adding
+            // a handler would throw ObjectDisposedException.
+            Synthesizer.SpeakCompleted += (s, arg) => SpeakDone();
+
             try
             {
                 // If a call here throws, SpeakCompleted is never raised, so the catch runs its
@@ -118,8 +123,6 @@ namespace TextYomerun
             }
             catch (Exception ex) { MessageBox.Show(ex.Message, "Speak - Text", MessageBoxButton.OK, MessageBoxImage.Asterisk); SpeakDone(); }
 
-            //発声が完了した時のイベント
-            Synthesizer.SpeakCompleted += (s, arg) => SpeakDone();
             void SpeakDone()
             {
                 //リソースの破棄
